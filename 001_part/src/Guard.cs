@@ -249,7 +249,7 @@ public class Guard : MonoBehaviour
 			}
 			// Gold logic runs once per tile, when yoff first crosses centre within a single yMove
 			// step.
-			if (yoff <= 0 && yoff > -yMove) {
+			if (yoff <= 0 && yoff > -yMove * 100) {
 				dropGold (id);
 			}
 			yAnim = "runUpDn";
@@ -288,7 +288,7 @@ public class Guard : MonoBehaviour
 				o.GetComponent<GuardValues> ().MoveToYCenter ();
 			}
 			// The zero-crossing window makes dropGold run once per tile passed.
-			if (moveAct == "ACT_DOWN" && yoff >= 0 && yoff < yMove) {
+			if (moveAct == "ACT_DOWN" && yoff >= 0 && yoff < yMove * 100) {
 				dropGold (id);
 			
 			}
@@ -345,7 +345,7 @@ public class Guard : MonoBehaviour
 			if (atCenter && xoff < 0) {
 				o.GetComponent<GuardValues> ().MoveToXCenter ();
 			}
-			if (xoff <= 0 && xoff > -xMove) {
+			if (xoff <= 0 && xoff > -xMove * 100) {
 				dropGold (id);
 			}
 			if (baseTile == "BAR_T") {
@@ -369,7 +369,7 @@ public class Guard : MonoBehaviour
 			if (atCenter && xoff > 0) {
 				o.GetComponent<GuardValues> ().MoveToXCenter ();
 			}
-			if (xoff >= 0 && xoff < xMove) {
+			if (xoff >= 0 && xoff < xMove * 100) {
 				dropGold (id);
 			}
 			if (baseTile == "BAR_T") {
