@@ -134,13 +134,10 @@ namespace UnityEngine
 		public GameObject gameObject { get; internal set; }
 		public Transform transform { get { return gameObject.transform; } }
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-		public string tag { get { return gameObject.tag; } }
 		public T GetComponent<T>() where T : class { return gameObject.GetComponent<T>(); }
 	}
 
-	public class Behaviour : Component { }
-
-	public class MonoBehaviour : Behaviour
+	public class MonoBehaviour : Component
 	{
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{

@@ -59,8 +59,7 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool quiet;
-		public static void Log(object message) { if (!quiet) Console.Error.WriteLine(message); }
+		public static void Log(object message) { Console.Error.WriteLine(message); }
 	}
 
 	public static class Application
