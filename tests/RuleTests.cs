@@ -43,6 +43,17 @@ public class RuleTests
 	}
 
 	[Fact]
+	public void GuardDoesNotRunStraightAtARunnerFallingPastItsRow()
+	{
+		// The ladder up on the left rates better than the shaft on the right while the runner falls.
+		Play.Game("H     @ ", "H#####  ", "H  E    ", "######  ", "        ", "########");
+		Play.Until(() => Play.Runner.getPosY() == 2, 100);
+		float x = Play.Guard(0).transform.position.x;
+		Play.Until(() => Play.Runner.getPosY() == 3, 100);
+		Assert.True(Play.Guard(0).transform.position.x < x);
+	}
+
+	[Fact]
 	public void GuardDropsGoldOnlyOnAnEmptyCellWithFloorBelow()
 	{
 		Play.Game(" EH    @", "########");

@@ -298,7 +298,7 @@ public class Runner : MonoBehaviour
 				stayCurrPos = false;
 			}
 
-			runnerMoveStep("ACT_FALL",stayCurrPos);
+			runnerMoveStep(moveStep = "ACT_FALL",stayCurrPos);
 		} 
 		else 
 		{		
