@@ -57,7 +57,6 @@ namespace UnityEngine
 	public class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
-		internal bool inScene;
 		internal bool kept;
 		public string tag = "Untagged";
 		public bool activeSelf { get; private set; } = true;
@@ -68,7 +67,6 @@ namespace UnityEngine
 		private GameObject(string name, bool inScene)
 		{
 			this.name = name;
-			this.inScene = inScene;
 			transform = AddComponent<Transform>();
 			if (inScene) PlayerLoop.objects.Add(this);
 		}
