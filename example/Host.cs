@@ -105,7 +105,7 @@ public static class Host
 		{
 			for (int x = 0; x < 28; x++)
 			{
-				string act = level.map[x, y].Act;
+				string act = level.map[x, y].Act == "EMPTY_T" && level.map[x, y].Base == "GOLD_T" ? "GOLD_T" : level.map[x, y].Act;
 				s.Append(act == "RUNNER_T" ? '@' : act == "GUARD_T" ? 'E' : act == "GOLD_T" ? 'S' : act == "BLOCK_T" ? '#' : act == "LADDR_T" ? 'H' : act == "EMPTY_T" ? ' ' : '?');
 			}
 			s.AppendLine("|");

@@ -29,6 +29,7 @@ static class Play
 	public static void Restart()
 	{
 		if (Settings.control != null) UnityEngine.Object.Destroy(Settings.control.gameObject);
+		Host.Frames(1);
 		Host.Start();
 	}
 

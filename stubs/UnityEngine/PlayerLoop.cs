@@ -26,6 +26,14 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			Time.time += Time.deltaTime;
+			if (pendingScene != null)
+			{
+				string name = pendingScene;
+				pendingScene = null;
+				foreach (GameObject go in objects.Where(o => !o.kept).ToList()) Remove(go);
+				activeScene = name;
+				scenes[name]();
+			}
 			for (List<Component> fresh; (fresh = Live().Where(c => !woken.Contains(c)).ToList()).Count > 0;)
 				foreach (Component c in fresh)
 				{
@@ -45,14 +53,6 @@ namespace UnityEngine
 			Triggers();
 			foreach (GameObject go in removals.ToList()) Remove(go);
 			removals.Clear();
-			if (pendingScene != null)
-			{
-				string name = pendingScene;
-				pendingScene = null;
-				foreach (GameObject go in objects.Where(o => !o.kept).ToList()) Remove(go);
-				activeScene = name;
-				scenes[name]();
-			}
 		}
 
 		private static IEnumerable<Component> Live()
