@@ -83,7 +83,7 @@ public class JobTests
 		Host.Execute("right 5");
 		Assert.Equal(0, Play.Runner.getXOffset());
 
-		Host.Execute("wait 20");
+		Host.Execute("wait 40");
 		Assert.False(level.isDigging);
 		Assert.Equal("EMPTY_T", Play.Act(1, 1));
 
@@ -92,6 +92,15 @@ public class JobTests
 		Host.Execute("wait 70");
 		Assert.Equal("BLOCK_T", Play.Act(1, 1));
 		Assert.Equal(1f, GameObject.Find("1_1").GetComponent<SpriteRenderer>().color.a);
+
+		// A fill clip of two seconds refills the hole two seconds after the fill starts.
+		Play.Game("  @  ", "#####", "#####");
+		Play.Runner.FillHole.GetComponent<Animator>().length = 2f;
+		Host.Execute("digleft 1");
+		Host.Execute("wait 540");
+		Assert.Equal("EMPTY_T", Play.Act(1, 1));
+		Host.Execute("wait 60");
+		Assert.Equal("BLOCK_T", Play.Act(1, 1));
 	}
 
 	[Fact]

@@ -418,8 +418,8 @@ public class Guard : MonoBehaviour
 		// or while standing on a ladder top just below it.
 		if (LevelData.control.map [x, y].Base == "GOLD_T" &&
 		    o.GetComponent<GuardValues> ().hasGold == 0 &&
-		    ((xoff != 0 && yoff >= 0 && yoff < H4) ||						/* center of gold */
-		    (yoff != 0 && xoff >= 0 && xoff < W4) ||
+		    ((xoff == 0 && yoff >= 0 && yoff < H4) ||						/* center of gold */
+		    (yoff == 0 && xoff >= 0 && xoff < W4) ||
 		    (y < maxTileY && LevelData.control.map [x, y + 1].Base == "LADDR_T" && yoff < H4))) {	/* above, |_ H4 */
 			// hasGold is a step counter: dropGold counts it down each tile and tries to drop once
 			// it reaches 1, so gold is carried for 13 to 37 tiles (the upper bound is exclusive).

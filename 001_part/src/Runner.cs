@@ -198,12 +198,12 @@ public class Runner : MonoBehaviour
 		if (action == "Up")
 		{
 			return ((int)Math.Round((3.52f-gameObject.GetComponent<Transform>().position.y)/0.44f)
-				!= (int)Math.Round((3.52f-gameObject.GetComponent<Transform>().position.y+yMove)/0.44f));
+				!= (int)Math.Round((3.52f-gameObject.GetComponent<Transform>().position.y-yMove)/0.44f));
 		}
 		else
 		{
 			return ((int)Math.Round( (3.52f-gameObject.GetComponent<Transform>().position.y)/0.44f)
-				!= (int)Math.Round( (3.52f-gameObject.GetComponent<Transform>().position.y-yMove)/0.44f) );
+				!= (int)Math.Round( (3.52f-gameObject.GetComponent<Transform>().position.y+yMove)/0.44f) );
 		}
 	}
 

@@ -3,8 +3,8 @@ using UnityEngine;
 public class digHoleObject : MonoBehaviour {
 
 	void Update () {
-		// The dig is done once normalizedTime passes the current state's length.
-		if(gameObject.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).length
+		// The dig is done once normalizedTime passes 1, the end of the clip's first loop.
+		if(1
 				<gameObject.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).normalizedTime)
 		{
 			DigComplete();

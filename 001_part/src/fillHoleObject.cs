@@ -19,8 +19,8 @@ public class fillHoleObject : MonoBehaviour {
 	
 	private void Fillinging()
 	{
-		// The fill counts as done once normalizedTime passes the current state's length.
-		if(gameObject.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).length
+		// The fill counts as done once normalizedTime passes 1, the end of the clip's first loop.
+		if(1
 				<gameObject.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).normalizedTime)
 		{
 			isFillCompleted = true;

@@ -15,7 +15,6 @@ namespace UnityEngine
 
 	public struct AnimatorStateInfo
 	{
-		public float length;
 		public float normalizedTime;
 	}
 
@@ -31,7 +30,7 @@ namespace UnityEngine
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
-			return new AnimatorStateInfo { length = length, normalizedTime = (Time.time - startTime) / length };
+			return new AnimatorStateInfo { normalizedTime = (Time.time - startTime) / length };
 		}
 	}
 
