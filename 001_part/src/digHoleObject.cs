@@ -4,8 +4,7 @@ public class digHoleObject : MonoBehaviour {
 
 	void Update () {
 		// The dig is done once normalizedTime passes 1, the end of the clip's first loop.
-		if(1
-				<gameObject.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).normalizedTime)
+		if(1 < gameObject.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).normalizedTime)
 		{
 			DigComplete();
 		}

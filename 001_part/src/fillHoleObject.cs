@@ -20,8 +20,7 @@ public class fillHoleObject : MonoBehaviour {
 	private void Fillinging()
 	{
 		// The fill counts as done once normalizedTime passes 1, the end of the clip's first loop.
-		if(1
-				<gameObject.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).normalizedTime)
+		if(1 < gameObject.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).normalizedTime)
 		{
 			isFillCompleted = true;
 		}

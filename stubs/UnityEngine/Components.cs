@@ -39,15 +39,10 @@ namespace UnityEngine
 		// Names of the clips played, for the host to show.
 		public static readonly List<string> played = new List<string>();
 		public AudioClip clip;
-		public bool isPlaying { get; private set; }
 
-		public void Play()
-		{
-			isPlaying = true;
-			played.Add(clip != null ? clip.name : name);
-		}
+		public void Play() { played.Add(clip != null ? clip.name : name); }
 
-		public void Stop() { isPlaying = false; }
+		public void Stop() { }
 	}
 
 	public class Collider2D : Component { }
