@@ -12,12 +12,12 @@ public class fillHoleObject : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if(!isFillCompleted)
-			Fillinging();
+			Filling();
 		else
 			FillComplete();
 	}
 	
-	private void Fillinging()
+	private void Filling()
 	{
 		// The fill counts as done once normalizedTime passes 1, the end of the clip's first loop.
 		if(1 < gameObject.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).normalizedTime)
@@ -34,7 +34,7 @@ public class fillHoleObject : MonoBehaviour {
 		Debug.Log("Fill Completed !!");
 		// Keep the old occupant before overwriting it, because the switch below needs to know who
 		// stood in the hole.
-		string tmp=LevelData.control.map[_posX,_posY].Act;
+		string occupant=LevelData.control.map[_posX,_posY].Act;
 		LevelData.control.map[_posX,_posY].Act  = "BLOCK_T";
 		
 		//Set alpha to 1
@@ -44,7 +44,7 @@ public class fillHoleObject : MonoBehaviour {
 		GameObject.Find(_posX+"_"+_posY).GetComponent<SpriteRenderer>().color = c;
 		
 		//If Runner or Guard came on the hole
-		switch(tmp)
+		switch(occupant)
 		{
 			case "RUNNER_T":
 				LevelData.control.Runner.GetComponent<Runner>().setRunnerDead();
