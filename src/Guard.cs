@@ -684,8 +684,7 @@ public class Guard : MonoBehaviour
 	{
 		int theY;
 		string baseTile;
-		int raccX = LevelData.control.Runner.GetComponent<Runner> ().getPosX ();
-		int raccY = LevelData.control.Runner.GetComponent<Runner> ().getPosY ();
+		int runnerY = LevelData.control.Runner.GetComponent<Runner> ().getPosY ();
 
 		/* Scan down to find a new floor, or out of map */
 		theY = startY;
@@ -694,11 +693,11 @@ public class Guard : MonoBehaviour
 			if (LevelData.control.map [x, theY].Base != "EMPTY_T" && LevelData.control.map [x, theY].Base != "HLADR_T") {
 				//  LADDER or BAR
 				if (x > 0 && 
-					(((baseTile = LevelData.control.map [x - 1, theY + 1].Base) == "BLOCK_T" || (baseTile = LevelData.control.map [x - 1, theY + 1].Base) == "LADDR_T" || baseTile == "SOLID_T" || LevelData.control.map [x - 1, theY].Base == "BAR_T") && theY >= raccY)) {
+					(((baseTile = LevelData.control.map [x - 1, theY + 1].Base) == "BLOCK_T" || (baseTile = LevelData.control.map [x - 1, theY + 1].Base) == "LADDR_T" || baseTile == "SOLID_T" || LevelData.control.map [x - 1, theY].Base == "BAR_T") && theY >= runnerY)) {
 					break;
 				}
 				if (x < maxTileX && 
-					(((baseTile = LevelData.control.map [x + 1, theY + 1].Base) == "BLOCK_T" || baseTile == "LADDR_T" || baseTile == "SOLID_T" || LevelData.control.map [x + 1, theY].Base == "BAR_T") && theY >= raccY)) {
+					(((baseTile = LevelData.control.map [x + 1, theY + 1].Base) == "BLOCK_T" || baseTile == "LADDR_T" || baseTile == "SOLID_T" || LevelData.control.map [x + 1, theY].Base == "BAR_T") && theY >= runnerY)) {
 					break;
 				}
 			}
@@ -707,12 +706,12 @@ public class Guard : MonoBehaviour
 		// Rating: landing on the runner's row scores the horizontal distance (0..27). Landing
 		// above the runner scores 100 plus the gap, and landing below scores 200 plus the gap.
 		// Example: 3 rows above gives 103.
-		if (theY == raccY) {
+		if (theY == runnerY) {
 			curRating = System.Math.Abs (startX - x);
-		} else if (theY > raccY) {
-			curRating = theY - raccY + 200;
+		} else if (theY > runnerY) {
+			curRating = theY - runnerY + 200;
 		} else {
-			curRating = raccY - theY + 100;
+			curRating = runnerY - theY + 100;
 		}
 		if (curRating < bestRating) {
 			bestRating = curRating;
@@ -724,8 +723,7 @@ public class Guard : MonoBehaviour
 	{
 		int theY;
 		string baseTile;
-		int raccX = LevelData.control.Runner.GetComponent<Runner> ().getPosX ();
-		int raccY = LevelData.control.Runner.GetComponent<Runner> ().getPosY ();
+		int runnerY = LevelData.control.Runner.GetComponent<Runner> ().getPosY ();
 
 		/* Scan up to find a new floor, or found an exit */
 		theY = startY;
@@ -733,20 +731,20 @@ public class Guard : MonoBehaviour
 		while (theY > 0 && LevelData.control.map [x, theY].Base == "LADDR_T") {
 			theY--;
 			if (x > 0 && 
-				(((baseTile = LevelData.control.map [x - 1, theY + 1].Base) == "BLOCK_T" || baseTile == "SOLID_T" || baseTile == "LADDR_T" || LevelData.control.map [x - 1, theY].Base == "BAR_T") && theY <= raccY)) {
+				(((baseTile = LevelData.control.map [x - 1, theY + 1].Base) == "BLOCK_T" || baseTile == "SOLID_T" || baseTile == "LADDR_T" || LevelData.control.map [x - 1, theY].Base == "BAR_T") && theY <= runnerY)) {
 				break;
 			}
 			if (x < maxTileX && 
-				(((baseTile = LevelData.control.map [x + 1, theY + 1].Base) == "BLOCK_T" || baseTile == "SOLID_T" || baseTile == "LADDR_T" || LevelData.control.map [x + 1, theY].Base == "BAR_T") && theY <= raccY)) {
+				(((baseTile = LevelData.control.map [x + 1, theY + 1].Base) == "BLOCK_T" || baseTile == "SOLID_T" || baseTile == "LADDR_T" || LevelData.control.map [x + 1, theY].Base == "BAR_T") && theY <= runnerY)) {
 				break;
 			}
 		}
-		if (theY == raccY) {
+		if (theY == runnerY) {
 			curRating = System.Math.Abs (startX - x);
-		} else if (theY > raccY) {
-			curRating = theY - raccY + 200;
+		} else if (theY > runnerY) {
+			curRating = theY - runnerY + 200;
 		} else {
-			curRating = raccY - theY + 100;
+			curRating = runnerY - theY + 100;
 		}
 		if (curRating < bestRating) {
 			bestRating = curRating;
@@ -774,12 +772,12 @@ public class Guard : MonoBehaviour
 	{
 		int id = getGuardId (x, y);
 		int hy = 1;
-		// The search keeps picking random columns until it finds an empty tile. When column 27
+		// The search keeps picking random columns until it finds an empty tile. When the last column
 		// comes up it moves down a row; nothing stops it looping on a board with no empty tile.
 		int hx = UnityEngine.Random.Range (0, maxTileX + 1);
 		while (LevelData.control.map[hx, hy].Act != "EMPTY_T") {
 			hx = UnityEngine.Random.Range (0, maxTileX + 1);
-			if (hx == 27) {
+			if (hx == maxTileX) {
 				hy++;
 			}
 		}
@@ -801,8 +799,6 @@ public class Guard : MonoBehaviour
 		// The short delay gives the moved transform time to be read as the new tile before the
 		// guard starts falling.
 		yield return new WaitForSeconds (0.1f);
-		int x = LevelData.control.guardobjects[id].GetComponent<GuardValues>().posX;
-		int y = LevelData.control.guardobjects[id].GetComponent<GuardValues>().posY;
 
 		LevelData.control.guardobjects[id].GetComponent<GuardValues>().action = "ACT_FALL";
 		Sound.control.playSound ("born");
