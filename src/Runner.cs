@@ -58,9 +58,6 @@ public class Runner : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        List<GameObject> holeobjects = new List<GameObject>();
-        List<GameObject> fillholeobjects = new List<GameObject>();
-
 		anim = GetComponent<Animator> ();
         RunnerShape = "fall";
     }
@@ -420,7 +417,6 @@ public class Runner : MonoBehaviour
         int xOffset;
         int yOffset;
         string tile;
-        string tile2;
         string downTile;
         string currShape;
         string nextShape;
@@ -469,7 +465,7 @@ public class Runner : MonoBehaviour
 			break;
         };
 
-        tile2 = tile = LevelData.control.map[posX,posY].Base;
+        tile = LevelData.control.map[posX,posY].Base;
 
         if (action == "ACT_UP")
         {
@@ -590,8 +586,8 @@ public class Runner : MonoBehaviour
 			{
 				MoveToXCenter();
 			}
-            // tile2 was read before the step, so the shape reflects the starting cell.
-            if (tile2 == "BAR_T")
+            // tile was read before the step, so the shape reflects the starting cell.
+            if (tile == "BAR_T")
             {
                 nextShape = "barLeft";
             }
@@ -621,7 +617,7 @@ public class Runner : MonoBehaviour
 				MoveToXCenter();
 			}
 
-			if (tile2 == "BAR_T")
+			if (tile == "BAR_T")
             {
                 nextShape = "barRight";
             }
