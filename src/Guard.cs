@@ -144,8 +144,8 @@ public class Guard : MonoBehaviour
 		int yoff = o.GetComponent<GuardValues> ().yOffset;
 		string baseTile;
 		string actTile;
-		string xActTile = "ACT_STOP";
-		string yActTile = "ACT_STOP";
+		string xCenterAction = "ACT_STOP";
+		string yCenterAction = "ACT_STOP";
 		string xAnim = string.Empty;
 		string yAnim = string.Empty;
 		bool atCenter = false;
@@ -194,9 +194,9 @@ public class Guard : MonoBehaviour
 				// When the move is vertical, the xoff sign decides which way to slide back to the
 				// column centre.
 				if (xoff > 0) {
-					xActTile = "ACT_LEFT";
+					xCenterAction = "ACT_LEFT";
 				} else if (xoff < 0) {
-					xActTile = "ACT_RIGHT";
+					xCenterAction = "ACT_RIGHT";
 				}
 			}
 		
@@ -229,9 +229,9 @@ public class Guard : MonoBehaviour
 
 			if (moveAct != "ACT_STOP") {
 				if (yoff > 0) {
-					yActTile = "ACT_UP";
+					yCenterAction = "ACT_UP";
 				} else if (yoff < 0) {
-					yActTile = "ACT_DOWN";
+					yCenterAction = "ACT_DOWN";
 				}
 			}
 			break;
@@ -255,7 +255,7 @@ public class Guard : MonoBehaviour
 			yAnim = "runUpDn";
 		}
 
-		if (yActTile == "ACT_UP") {
+		if (yCenterAction == "ACT_UP") {
 			o.GetComponent<Transform> ().position = new Vector3 (o.GetComponent<Transform> ().position.x, o.GetComponent<Transform> ().position.y + yMove, 0.0f);
 			y = o.GetComponent<GuardValues> ().getPosY ();
 			yoff = o.GetComponent<GuardValues> ().getYOffset ();
@@ -329,7 +329,7 @@ public class Guard : MonoBehaviour
 			}		
 		}
 
-		if (yActTile == "ACT_DOWN") {
+		if (yCenterAction == "ACT_DOWN") {
 			o.GetComponent<Transform> ().position = new Vector3 (o.GetComponent<Transform> ().position.x, o.GetComponent<Transform> ().position.y - yMove, 0.0f);
 			y = o.GetComponent<GuardValues> ().getPosY ();
 			yoff = o.GetComponent<GuardValues> ().getYOffset ();
@@ -354,7 +354,7 @@ public class Guard : MonoBehaviour
 				yAnim = "runLeft";
 			}
 		}
-		if (xActTile == "ACT_LEFT") {
+		if (xCenterAction == "ACT_LEFT") {
 			o.GetComponent<Transform> ().position = new Vector3 (o.GetComponent<Transform> ().position.x - xMove, o.GetComponent<Transform> ().position.y, 0.0f);
 			x = o.GetComponent<GuardValues> ().getPosX ();
 			xoff = o.GetComponent<GuardValues> ().getXOffset ();
@@ -378,7 +378,7 @@ public class Guard : MonoBehaviour
 				yAnim = "runRight";
 			}
 		}
-		if (xActTile == "ACT_RIGHT") {
+		if (xCenterAction == "ACT_RIGHT") {
 			o.GetComponent<Transform> ().position = new Vector3 (o.GetComponent<Transform> ().position.x + xMove, o.GetComponent<Transform> ().position.y, 0.0f);
 			x = o.GetComponent<GuardValues> ().getPosX ();
 			xoff = o.GetComponent<GuardValues> ().getXOffset ();

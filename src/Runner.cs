@@ -420,8 +420,8 @@ public class Runner : MonoBehaviour
         string downTile;
         string currShape;
         string nextShape;
-        string currAction;
-        string nextAction;
+        string yCenterAction;
+        string xCenterAction;
 
 
 		posX = getPosX();
@@ -429,7 +429,7 @@ public class Runner : MonoBehaviour
 		xOffset = getXOffset();
 		yOffset = getYOffset();
         nextShape = currShape = RunnerShape;
-        currAction = nextAction = "ACT_STOP";
+        yCenterAction = xCenterAction = "ACT_STOP";
 
         // Moving along one axis also drifts the other toward center, e.g. climbing with xOffset 5
         // adds a leftward correction.
@@ -445,22 +445,22 @@ public class Runner : MonoBehaviour
 		case "ACT_FALL":
 			if (xOffset > 0)
 			{
-                nextAction = "ACT_LEFT";
+                xCenterAction = "ACT_LEFT";
 			} 
 			else if (xOffset < 0)
 			{
-				nextAction = "ACT_RIGHT";
+				xCenterAction = "ACT_RIGHT";
 			}
 			break;
 		case "ACT_LEFT":
 		case "ACT_RIGHT":
 			if (yOffset > 0)
 			{
-				currAction = "ACT_UP";
+				yCenterAction = "ACT_UP";
 			} 
 			else if (yOffset < 0)
 			{
-				currAction = "ACT_DOWN";
+				yCenterAction = "ACT_DOWN";
 			}
 			break;
         };
@@ -480,7 +480,7 @@ public class Runner : MonoBehaviour
 		}
 
 		// const. Runner move to center when offset < zero.
-		if (currAction == "ACT_UP")
+		if (yCenterAction == "ACT_UP")
 		{
 			gameObject.GetComponent<Transform>().position = new Vector3(gameObject.GetComponent<Transform>().position.x, gameObject.GetComponent<Transform>().position.y+yMove, 0);
 			yOffset = getYOffset ();
@@ -565,7 +565,7 @@ public class Runner : MonoBehaviour
         }
 
 		// const. runner move to center when offset > zero
-		if (currAction == "ACT_DOWN")
+		if (yCenterAction == "ACT_DOWN")
 		{
 			gameObject.GetComponent<Transform>().position = new Vector3(gameObject.GetComponent<Transform>().position.x, gameObject.GetComponent<Transform>().position.y-yMove, 0);
 			yOffset = getYOffset ();
@@ -598,7 +598,7 @@ public class Runner : MonoBehaviour
         }
 
 		// const. move runner to center when offset < zero
-		if (nextAction == "ACT_LEFT")
+		if (xCenterAction == "ACT_LEFT")
 		{
 			gameObject.GetComponent<Transform>().position = new Vector3(gameObject.GetComponent<Transform>().position.x - xMove, gameObject.GetComponent<Transform>().position.y, 0);
 			xOffset = getXOffset ();
@@ -628,7 +628,7 @@ public class Runner : MonoBehaviour
         }
 
 		// const. move runner to center when offset > zero
-		if (nextAction == "ACT_RIGHT")
+		if (xCenterAction == "ACT_RIGHT")
 		{
 			gameObject.GetComponent<Transform>().position = new Vector3(gameObject.GetComponent<Transform>().position.x+xMove, gameObject.GetComponent<Transform>().position.y, 0);
 			xOffset = getXOffset ();
