@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// The rules the jobs rest on: digging, falling, the guards' moves and gold, holes and records.
+// The rules play rests on: digging, falling, the guards' moves and gold, holes and records.
 public class RuleTests
 {
 	[Theory]

@@ -2,8 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// One test a job, through the scenes the host example builds.
-public class JobTests
+// What a player does, through the scenes the host example builds.
+public class GameTests
 {
 	[Fact]
 	public void LevelSelectShowsEachLevelAndOpensTheChosenOne()
