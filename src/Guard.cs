@@ -693,7 +693,7 @@ public class Guard : MonoBehaviour
 			if (LevelData.control.map [x, theY].Base != "EMPTY_T" && LevelData.control.map [x, theY].Base != "HLADR_T") {
 				//  LADDER or BAR
 				if (x > 0 && 
-					(((baseTile = LevelData.control.map [x - 1, theY + 1].Base) == "BLOCK_T" || (baseTile = LevelData.control.map [x - 1, theY + 1].Base) == "LADDR_T" || baseTile == "SOLID_T" || LevelData.control.map [x - 1, theY].Base == "BAR_T") && theY >= runnerY)) {
+					(((baseTile = LevelData.control.map [x - 1, theY + 1].Base) == "BLOCK_T" || baseTile == "LADDR_T" || baseTile == "SOLID_T" || LevelData.control.map [x - 1, theY].Base == "BAR_T") && theY >= runnerY)) {
 					break;
 				}
 				if (x < maxTileX && 

@@ -417,7 +417,6 @@ public class Runner : MonoBehaviour
         int xOffset;
         int yOffset;
         string tile;
-        string downTile;
         string currShape;
         string nextShape;
         string yCenterAction;
@@ -501,7 +500,7 @@ public class Runner : MonoBehaviour
 				{
 					fallBar = true;
 				} 
-				else if ((action == "ACT_DOWN") && (posY < maxTileY) && ((downTile = LevelData.control.map [posX, posY + 1].Act) != "LADDR_T"))
+				else if ((action == "ACT_DOWN") && (posY < maxTileY) && (LevelData.control.map [posX, posY + 1].Act != "LADDR_T"))
 				{
 					action = "ACT_FALL";
 				}
@@ -529,7 +528,7 @@ public class Runner : MonoBehaviour
             {
 				// Landing on a guard sets the runner exactly one row (0.44) above it instead of
 				// overlapping it.
-				if ((posY < maxTileY) && ((downTile=LevelData.control.map[posX,posY+1].Act) == "GUARD_T"))
+				if ((posY < maxTileY) && (LevelData.control.map[posX,posY+1].Act == "GUARD_T"))
 				{
 					int guardId = gameObject.GetComponent<Guard> ().getGuardId (posX, posY + 1);
 					if ((guardId > -1)
